@@ -53,8 +53,7 @@ namespace plugins
             string Sincrono = Funcoes.FunGenericas.BuscaComplementosConfigurador(envio.EnviarLoteRpsEnvio.LoteRps.CpfCnpj.Item, "EnvioSincrono");
             if (Sincrono.Equals("sim", StringComparison.OrdinalIgnoreCase))
             {
-                // The arguments 3 and 1000 are passed to the synchronous sender, whose behaviour
-                // is not shown here.
+                // 3 attempts, 1000 milliseconds apart.
                 BeltaroEnviarLoteRpsSincrono(envio, url, certificado, 3, 1000, ref resposta);
             }
             else
@@ -632,6 +631,7 @@ namespace plugins
             // This is a process-wide setting, so it affects every HttpWebRequest in the process,
             // not just this call. It enables TLS 1.0, 1.1 and 1.2.
             ServicePointManager.SecurityProtocol = SecurityProtocolType.Tls | SecurityProtocolType.Tls11 | SecurityProtocolType.Tls12;
+            ServicePointManager.ServerCertificateValidationCallback = ValidaCertificado;
 
             // Monta o SOAP Envelope
             string xmlSoap = MontarSoap(xmlEnvio);
