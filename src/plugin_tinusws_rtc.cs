@@ -129,10 +129,17 @@ namespace plugins
                     XmlNodeList serie = resp.GetElementsByTagName("serie");
                     XmlNodeList opSimpNac = resp.GetElementsByTagName("opSimpNac");
                     XmlNodeList list = resp.GetElementsByTagName("ConsultarLoteRpsResposta","*");
+                    XmlNodeList situacao = resp.GetElementsByTagName("Situacao");
 
-                    // Status 4 is always reported on the success path, without reading any status
-                    // from the response.
-                    string retStatus = "4";
+                    // The lot's status is the one the server reports, and 4 when it reports none.
+                    string retStatus = situacao.Count > 0 ? situacao[0].InnerText : "4";
+
+                    // A lot still being processed has no NFSe yet, so only its status is answered.
+                    if (numeroNFe.Count == 0)
+                    {
+                        resposta = "<ConsultarLoteRpsResposta xmlns:xsi=\"http://www.w3.org/2001/XMLSchema-instance\" xmlns:xsd=\"http://www.w3.org/2001/XMLSchema\" xmlns=\"http://www.abrasf.org.br/nfse.xsd\"><Situacao>" + retStatus + "</Situacao></ConsultarLoteRpsResposta>";
+                        return;
+                    }
 
                     resposta = "<ConsultarLoteRpsResposta xmlns:xsi=\"http://www.w3.org/2001/XMLSchema-instance\" xmlns:xsd=\"http://www.w3.org/2001/XMLSchema\" xmlns=\"http://www.abrasf.org.br/nfse.xsd\">" +
                     "<Situacao>" + retStatus + "</Situacao>" +

@@ -4,6 +4,7 @@ using plugins;
 using System.Diagnostics;
 using System.Net;
 using System.Net.Sockets;
+using System.Text;
 using System.Xml;
 using Xunit;
 using static ConversaoTests;
@@ -24,6 +25,23 @@ public class TrabalhosTests
     {
         string url = UrlLivre();
         new webservice.Servidor(url);
+        return url;
+    }
+
+    // A server of the test's own that answers one request with the SOAP body it is given.
+    static string Responde(string corpo)
+    {
+        string url = UrlLivre();
+        HttpListener listener = new HttpListener();
+        listener.Prefixes.Add(url);
+        listener.Start();
+        listener.BeginGetContext(pedido =>
+        {
+            HttpListenerContext contexto = listener.EndGetContext(pedido);
+            byte[] dados = Encoding.UTF8.GetBytes("<soap:Envelope xmlns:soap=\"http://schemas.xmlsoap.org/soap/envelope/\"><soap:Body>" + corpo + "</soap:Body></soap:Envelope>");
+            contexto.Response.OutputStream.Write(dados, 0, dados.Length);
+            contexto.Response.Close();
+        }, null);
         return url;
     }
 
@@ -66,6 +84,14 @@ public class TrabalhosTests
         XmlDocument resposta = Executa("ConsultarLoteRps", url);
         Assert.Equal("4", Valor(resposta, "//n:Situacao"));
         Assert.Equal("1", Valor(resposta, "//n:InfNfse/n:Numero"));
+    }
+
+    [Fact]
+    public void ConsultaLote_EmProcessamento_SituacaoDoServidor()
+    {
+        XmlDocument resposta = Executa("ConsultarLoteRps", Responde("<ConsultarLoteRpsResposta xmlns=\"http://www.abrasf.org.br/nfse.xsd\"><Situacao>2</Situacao></ConsultarLoteRpsResposta>"));
+        Assert.Equal("2", Valor(resposta, "//n:Situacao"));
+        Assert.Null(Valor(resposta, "//n:Codigo"));
     }
 
     [Fact]
