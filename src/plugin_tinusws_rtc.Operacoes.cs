@@ -1,6 +1,7 @@
 using nfsecomum;
 using System;
 using System.IO;
+using System.Security;
 using System.Security.Cryptography.X509Certificates;
 using System.Text;
 using System.Threading;
@@ -99,7 +100,7 @@ namespace plugins
 
         private static string MensagemRetorno(string codigo, string mensagem)
         {
-            return "<ListaMensagemRetorno><MensagemRetorno><Codigo>" + codigo + "</Codigo><Mensagem>" + mensagem + "</Mensagem></MensagemRetorno></ListaMensagemRetorno>";
+            return "<ListaMensagemRetorno><MensagemRetorno><Codigo>" + SecurityElement.Escape(codigo) + "</Codigo><Mensagem>" + SecurityElement.Escape(mensagem) + "</Mensagem></MensagemRetorno></ListaMensagemRetorno>";
         }
 
         // One NFSe of the answer in the shape the queries hand the host.
