@@ -289,9 +289,7 @@ namespace plugins
             obj.LoteRps.Id = orig.EnviarLoteRpsEnvio.LoteRps.Id;
             obj.LoteRps.versao = "2.03";
             obj.LoteRps.NumeroLote = orig.EnviarLoteRpsEnvio.LoteRps.NumeroLote;
-            obj.LoteRps.CpfCnpj = new tcCpfCnpj();
-            // The batch document is always placed in Cnpj, even when the input holds a CPF.
-            obj.LoteRps.CpfCnpj.Cnpj = orig.EnviarLoteRpsEnvio.LoteRps.CpfCnpj.Item;
+            obj.LoteRps.CpfCnpj = ConverteCpfCnpj(orig.EnviarLoteRpsEnvio.LoteRps.CpfCnpj);
 
             obj.LoteRps.InscricaoMunicipal = orig.EnviarLoteRpsEnvio.LoteRps.InscricaoMunicipal;
             obj.LoteRps.QuantidadeRps = orig.EnviarLoteRpsEnvio.LoteRps.QuantidadeRps;
@@ -374,10 +372,7 @@ namespace plugins
                 bsServico.NumeroProcesso = orServico.NumeroProcesso;
                 // Prestador
                 bsDeclaracaoRps.Prestador = new tcIdentificacaoPrestador();
-                bsDeclaracaoRps.Prestador.CpfCnpj = new proxy_tinusws_rtc.tcCpfCnpj();
-                // The provider document is always written as Cnpj, unlike the recipient, which is
-                // branched on ItemElementName.
-                bsDeclaracaoRps.Prestador.CpfCnpj.Cnpj = orDeclaracaoRps.Prestador.CpfCnpj.Item;
+                bsDeclaracaoRps.Prestador.CpfCnpj = ConverteCpfCnpj(orDeclaracaoRps.Prestador.CpfCnpj);
                 bsDeclaracaoRps.Prestador.InscricaoMunicipal = orDeclaracaoRps.Prestador.InscricaoMunicipal;
                 // Tomador
                 bsDeclaracaoRps.Tomador = new tcDadosTomador();
@@ -543,7 +538,7 @@ namespace plugins
         {
             ConsultarLoteRpsEnvio obj = new ConsultarLoteRpsEnvio();
             obj.Prestador = new proxy_tinusws_rtc.tcIdentificacaoPrestador();
-            obj.Prestador.CpfCnpj = new proxy_tinusws_rtc.tcCpfCnpj() { Cnpj = orig.ConsultarLoteRpsEnvio.Prestador.CpfCnpj.Item };
+            obj.Prestador.CpfCnpj = ConverteCpfCnpj(orig.ConsultarLoteRpsEnvio.Prestador.CpfCnpj);
             obj.Prestador.InscricaoMunicipal = orig.ConsultarLoteRpsEnvio.Prestador.InscricaoMunicipal;
             obj.Protocolo = orig.ConsultarLoteRpsEnvio.Protocolo;
             return obj;
@@ -553,7 +548,7 @@ namespace plugins
         {
             ConsultarNfseRpsEnvio obj = new ConsultarNfseRpsEnvio();
             obj.Prestador = new tcIdentificacaoPrestador();
-            obj.Prestador.CpfCnpj = new proxy_tinusws_rtc.tcCpfCnpj() { Cnpj = orig.ConsultarNfseRpsEnvio.Prestador.CpfCnpj.Item };
+            obj.Prestador.CpfCnpj = ConverteCpfCnpj(orig.ConsultarNfseRpsEnvio.Prestador.CpfCnpj);
             obj.Prestador.InscricaoMunicipal = orig.ConsultarNfseRpsEnvio.Prestador.InscricaoMunicipal;
             obj.IdentificacaoRps = new tcIdentificacaoRps();
             obj.IdentificacaoRps.Numero = orig.ConsultarNfseRpsEnvio.IdentificacaoRps.Numero;
@@ -570,7 +565,7 @@ namespace plugins
             obj.Pedido.InfPedidoCancelamento = new tcInfPedidoCancelamento();
             obj.Pedido.InfPedidoCancelamento.Id = orig.CancelarNfseEnvio.Pedido.InfPedidoCancelamento.Id;
             obj.Pedido.InfPedidoCancelamento.IdentificacaoNfse = new tcIdentificacaoNfse();
-            obj.Pedido.InfPedidoCancelamento.IdentificacaoNfse.CpfCnpj = new proxy_tinusws_rtc.tcCpfCnpj() { Cnpj = orig.CancelarNfseEnvio.Pedido.InfPedidoCancelamento.IdentificacaoNfse.CpfCnpj.Item };
+            obj.Pedido.InfPedidoCancelamento.IdentificacaoNfse.CpfCnpj = ConverteCpfCnpj(orig.CancelarNfseEnvio.Pedido.InfPedidoCancelamento.IdentificacaoNfse.CpfCnpj);
 
             obj.Pedido.InfPedidoCancelamento.IdentificacaoNfse.InscricaoMunicipal = orig.CancelarNfseEnvio.Pedido.InfPedidoCancelamento.IdentificacaoNfse.InscricaoMunicipal;
             obj.Pedido.InfPedidoCancelamento.IdentificacaoNfse.Numero = vlrNumNfse;
@@ -606,6 +601,12 @@ namespace plugins
 
             // 4. Falha: lança exceção
             throw new InvalidOperationException($"ItemListaServico inválido: {item}");
+        }
+
+        // The provider's document goes in the element its choice names, Cpf or Cnpj.
+        private static proxy_tinusws_rtc.tcCpfCnpj ConverteCpfCnpj(nfsetipos.tcCpfCnpj orig)
+        {
+            return orig.ItemElementName == nfsetipos.ItemChoiceType.Cpf ? new proxy_tinusws_rtc.tcCpfCnpj() { Cpf = orig.Item } : new proxy_tinusws_rtc.tcCpfCnpj() { Cnpj = orig.Item };
         }
 
         public static tsUf ConverterUF(string sigla)

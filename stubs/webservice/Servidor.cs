@@ -60,7 +60,7 @@ namespace webservice
 
         string Responde(string acao, XmlDocument envio)
         {
-            string cnpj = Valor(envio, "Cnpj");
+            string cnpj = Valor(envio, "CpfCnpj");
             switch (acao)
             {
                 case "EnviarLoteRpsSincronoEnvio":
