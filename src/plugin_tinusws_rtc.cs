@@ -396,10 +396,9 @@ namespace plugins
                         }
                     }
                     bsTomador.IdentificacaoTomador.InscricaoMunicipal = orTomador.IdentificacaoTomador.InscricaoMunicipal;
-                    // The company name is copied only when an identification block exists. A
-                    // recipient without an identification block is sent with no name.
-                    bsTomador.RazaoSocial = orTomador.RazaoSocial;
                 }
+                // The company name is copied with or without an identification block.
+                bsTomador.RazaoSocial = orTomador.RazaoSocial;
                 if (orTomador.Endereco != null)
                 {
                     bsTomador.Endereco = new tcEndereco();
