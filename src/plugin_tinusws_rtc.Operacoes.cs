@@ -52,14 +52,14 @@ namespace plugins
         {
             MemoryStream bfmem = new MemoryStream();
             new XmlSerializer(obj.GetType()).Serialize(bfmem, obj);
-            string stgtmp = Encoding.UTF8.GetString(bfmem.ToArray());
-            Log.WriteLine("ENVIO convertido\r\n" + stgtmp);
+            string xmlEnvio = Encoding.UTF8.GetString(bfmem.ToArray());
+            Log.WriteLine("ENVIO convertido\r\n" + xmlEnvio);
 
-            stgtmp = stgtmp.Replace("xmlns:xsd=\"http://www.w3.org/2001/XMLSchema\"", "");
-            stgtmp = stgtmp.Replace("xmlns:xsi=\"http://www.w3.org/2001/XMLSchema-instance\"", "");
-            stgtmp = stgtmp.Replace("<?xml version=\"1.0\"?>", "");
+            xmlEnvio = xmlEnvio.Replace("xmlns:xsd=\"http://www.w3.org/2001/XMLSchema\"", "");
+            xmlEnvio = xmlEnvio.Replace("xmlns:xsi=\"http://www.w3.org/2001/XMLSchema-instance\"", "");
+            xmlEnvio = xmlEnvio.Replace("<?xml version=\"1.0\"?>", "");
 
-            Log.WriteLine("ENVIO alterado\r\n" + stgtmp);
+            Log.WriteLine("ENVIO alterado\r\n" + xmlEnvio);
 
             string inicio = "<" + operacao + "Resposta xmlns=\"" + NAMESPACE + "\">";
             string fim = "</" + operacao + "Resposta>";
@@ -74,7 +74,7 @@ namespace plugins
                         Thread.Sleep(intervalo);
                     try
                     {
-                        xmlResposta = Transmite(url, certificado, stgtmp, soapAction);
+                        xmlResposta = Transmite(url, certificado, xmlEnvio, soapAction);
                     }
                     catch (Exception erro) when (tentativa < tentativas)
                     {

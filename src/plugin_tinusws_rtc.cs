@@ -75,28 +75,26 @@ namespace plugins
             bfmem.Seek(0, SeekOrigin.Begin);
 
             var data = new byte[bfmem.Length];
-            int i = 0;
             // A single Read call is enough here because a MemoryStream returns everything
             // requested in one call.
-            bfmem.Read(data, i, (int)bfmem.Length);
+            bfmem.Read(data, 0, (int)bfmem.Length);
 
-            string stgtmp;
-            stgtmp = Encoding.UTF8.GetString(data);
-            Log.WriteLine("ENVIO convertido\r\n" + stgtmp);
+            string xmlEnvio = Encoding.UTF8.GetString(data);
+            Log.WriteLine("ENVIO convertido\r\n" + xmlEnvio);
 
             // XmlSerializer adds the xsi/xsd namespace declarations and an XML declaration. These
             // must be removed because the payload is placed inside the SOAP Body, and a second XML
             // declaration there would make the envelope malformed.
-            stgtmp = stgtmp.Replace("xmlns:xsd=\"http://www.w3.org/2001/XMLSchema\"", "");
-            stgtmp = stgtmp.Replace("xmlns:xsi=\"http://www.w3.org/2001/XMLSchema-instance\"", "");
+            xmlEnvio = xmlEnvio.Replace("xmlns:xsd=\"http://www.w3.org/2001/XMLSchema\"", "");
+            xmlEnvio = xmlEnvio.Replace("xmlns:xsi=\"http://www.w3.org/2001/XMLSchema-instance\"", "");
             // This only matches the exact text "<?xml version=\"1.0\"?>". A declaration that
             // carries an encoding attribute would stay in the payload.
-            stgtmp = stgtmp.Replace("<?xml version=\"1.0\"?>", "");
+            xmlEnvio = xmlEnvio.Replace("<?xml version=\"1.0\"?>", "");
 
-            Log.WriteLine("ENVIO alterado\r\n" + stgtmp);
+            Log.WriteLine("ENVIO alterado\r\n" + xmlEnvio);
             try
             {
-                string xmlResposta = Transmite(url, certificado, stgtmp, SOAP_ACTION_CONSULTA_LOTE);
+                string xmlResposta = Transmite(url, certificado, xmlEnvio, SOAP_ACTION_CONSULTA_LOTE);
 
                 Log.WriteLine("RESPOSTA transmite\r\n" + xmlResposta);
 
@@ -194,21 +192,19 @@ namespace plugins
             bfmem.Seek(0, SeekOrigin.Begin);
 
             var data = new byte[bfmem.Length];
-            int i = 0;
-            bfmem.Read(data, i, (int)bfmem.Length);
+            bfmem.Read(data, 0, (int)bfmem.Length);
 
-            string stgtmp;
-            stgtmp = Encoding.UTF8.GetString(data);
-            Log.WriteLine("ENVIO convertido\r\n" + stgtmp);
+            string xmlEnvio = Encoding.UTF8.GetString(data);
+            Log.WriteLine("ENVIO convertido\r\n" + xmlEnvio);
 
-            stgtmp = stgtmp.Replace("xmlns:xsd=\"http://www.w3.org/2001/XMLSchema\"", "");
-            stgtmp = stgtmp.Replace("xmlns:xsi=\"http://www.w3.org/2001/XMLSchema-instance\"", "");
-            stgtmp = stgtmp.Replace("<?xml version=\"1.0\"?>", "");
+            xmlEnvio = xmlEnvio.Replace("xmlns:xsd=\"http://www.w3.org/2001/XMLSchema\"", "");
+            xmlEnvio = xmlEnvio.Replace("xmlns:xsi=\"http://www.w3.org/2001/XMLSchema-instance\"", "");
+            xmlEnvio = xmlEnvio.Replace("<?xml version=\"1.0\"?>", "");
 
-            Log.WriteLine("ENVIO alterado\r\n" + stgtmp);
+            Log.WriteLine("ENVIO alterado\r\n" + xmlEnvio);
             try
             {
-                string xmlResposta = Transmite(url, certificado, stgtmp, SOAP_ACTION_CONSULTA_NFSE_RPS);
+                string xmlResposta = Transmite(url, certificado, xmlEnvio, SOAP_ACTION_CONSULTA_NFSE_RPS);
 
                 Log.WriteLine("RESPOSTA transmite\r\n" + xmlResposta);
 
