@@ -434,12 +434,12 @@ namespace plugins
                     obj.LoteRps.ListaRps[curNota].InfDeclaracaoPrestacaoServico.IBSCBS.cIndOp = orDeclaracaoRps.IBSCBS.cIndOp;
                     // Only the string "0" maps to enum value 0. Anything else, including "1", maps
                     // to value 1. A null indDest throws NullReferenceException here.
-                    obj.LoteRps.ListaRps[curNota].InfDeclaracaoPrestacaoServico.IBSCBS.indDest = (proxy_tinusws_rtc.TSRTCIndDest)(orDeclaracaoRps.IBSCBS.indDest.Equals("0") ? 0 : 1);
+                    obj.LoteRps.ListaRps[curNota].InfDeclaracaoPrestacaoServico.IBSCBS.indDest = orDeclaracaoRps.IBSCBS.indDest.Equals("0") ? TSRTCIndDest.Item0 : TSRTCIndDest.Item1;
                     obj.LoteRps.ListaRps[curNota].InfDeclaracaoPrestacaoServico.IBSCBS.indFinalSpecified = true;
                     // This uses the same rule as indDest: "0" gives 0 and any other string gives
                     // 1. The Specified flag above is forced to true, so indFinal is always
                     // serialized.
-                    obj.LoteRps.ListaRps[curNota].InfDeclaracaoPrestacaoServico.IBSCBS.indFinal = (proxy_tinusws_rtc.TSRTCIndFinal)(orDeclaracaoRps.IBSCBS.indFinal.Equals("0") ? 0 : 1);
+                    obj.LoteRps.ListaRps[curNota].InfDeclaracaoPrestacaoServico.IBSCBS.indFinal = orDeclaracaoRps.IBSCBS.indFinal.Equals("0") ? TSRTCIndFinal.Item0 : TSRTCIndFinal.Item1;
 
                     // The recipient group is built only when indDest is exactly "1" and a
                     // recipient object exists. Any other value leaves dest null.
@@ -570,9 +570,9 @@ namespace plugins
             // input holds.
             obj.Pedido.InfPedidoCancelamento.CodigoCancelamentoSpecified = true;
             obj.Pedido.InfPedidoCancelamento.ADNChave = chave;
-            // Cancellation code 1 maps to justification value 0 and any other code maps to 1. This
+            // Cancellation code 1 maps to reason 1 (error in issuing) and any other code to 2. This
             // must stay in step with the text chosen for ADNMotivo on the next line.
-            obj.Pedido.InfPedidoCancelamento.ADNCodMotivo = (proxy_tinusws_rtc.TSCodJustCanc)(orig.CancelarNfseEnvio.Pedido.InfPedidoCancelamento.CodigoCancelamento == 1 ? 0 : 1);
+            obj.Pedido.InfPedidoCancelamento.ADNCodMotivo = orig.CancelarNfseEnvio.Pedido.InfPedidoCancelamento.CodigoCancelamento == 1 ? TSCodJustCanc.Item1 : TSCodJustCanc.Item2;
             // The free-text reason follows the same split as ADNCodMotivo. Code 1 gives "Erro na
             // Emissao" and every other code gives "Servico nao prestado".
             obj.Pedido.InfPedidoCancelamento.ADNMotivo = orig.CancelarNfseEnvio.Pedido.InfPedidoCancelamento.CodigoCancelamento == 1 ? "Erro na Emissao" : "Servico nao prestado";            
