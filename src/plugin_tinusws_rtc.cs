@@ -124,7 +124,7 @@ namespace plugins
                     if (infNFSeList.Count > 0 && infNFSeList[0].Attributes["Id"] != null)
                         cVerif = infNFSeList[0].Attributes["Id"].Value;
                     XmlNodeList dtEmis = resp.GetElementsByTagName("dhEmi");
-                    XmlNodeList stDPS = resp.GetElementsByTagName("nDPS");
+                    XmlNodeList numeroDPS = resp.GetElementsByTagName("nDPS");
                     XmlNodeList serie = resp.GetElementsByTagName("serie");
                     XmlNodeList opSimpNac = resp.GetElementsByTagName("opSimpNac");
                     XmlNodeList list = resp.GetElementsByTagName("ConsultarLoteRpsResposta","*");
@@ -153,7 +153,7 @@ namespace plugins
                     "<InfDeclaracaoPrestacaoServico>" +
                     "<Rps>" +
                     "<IdentificacaoRps>" +
-                    "<Numero>" + stDPS[0].InnerText + "</Numero>" +
+                    "<Numero>" + numeroDPS[0].InnerText + "</Numero>" +
                     "<Serie>" + serie[0].InnerText + "</Serie>" +
                     "<Tipo>1</Tipo>" +
                     "</IdentificacaoRps>" +
@@ -230,7 +230,7 @@ namespace plugins
                     if (infNFSeList.Count > 0 && infNFSeList[0].Attributes["Id"] != null)
                         cVerif = infNFSeList[0].Attributes["Id"].Value;
                     XmlNodeList dtEmis = resp.GetElementsByTagName("dhEmi");
-                    XmlNodeList stDPS = resp.GetElementsByTagName("nDPS");
+                    XmlNodeList numeroDPS = resp.GetElementsByTagName("nDPS");
                     XmlNodeList serie = resp.GetElementsByTagName("serie");
                     XmlNodeList opSimpNac = resp.GetElementsByTagName("opSimpNac");
                     XmlNodeList list = resp.GetElementsByTagName("ConsultarNfseRpsResposta", "*");
@@ -246,7 +246,7 @@ namespace plugins
                     "<InfDeclaracaoPrestacaoServico>" +
                     "<Rps>" +
                     "<IdentificacaoRps>" +
-                    "<Numero>" + stDPS[0].InnerText + "</Numero>" +
+                    "<Numero>" + numeroDPS[0].InnerText + "</Numero>" +
                     "<Serie>" + serie[0].InnerText + "</Serie>" +
                     "<Tipo>1</Tipo>" +
                     "</IdentificacaoRps>" +
