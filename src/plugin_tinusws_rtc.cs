@@ -554,7 +554,6 @@ namespace plugins
 
         public CancelarNfseEnvio ConverteCancelarNfseEnvio(nfsetipos.BeltaroCancelarNfseEnvio orig, string chave)
         {
-            string vlrNumNfse = orig.CancelarNfseEnvio.Pedido.InfPedidoCancelamento.IdentificacaoNfse.Numero;
             CancelarNfseEnvio obj = new CancelarNfseEnvio();
             obj.Pedido = new tcPedidoCancelamento();
             obj.Pedido.InfPedidoCancelamento = new tcInfPedidoCancelamento();
@@ -563,7 +562,7 @@ namespace plugins
             obj.Pedido.InfPedidoCancelamento.IdentificacaoNfse.CpfCnpj = ConverteCpfCnpj(orig.CancelarNfseEnvio.Pedido.InfPedidoCancelamento.IdentificacaoNfse.CpfCnpj);
 
             obj.Pedido.InfPedidoCancelamento.IdentificacaoNfse.InscricaoMunicipal = orig.CancelarNfseEnvio.Pedido.InfPedidoCancelamento.IdentificacaoNfse.InscricaoMunicipal;
-            obj.Pedido.InfPedidoCancelamento.IdentificacaoNfse.Numero = vlrNumNfse;
+            obj.Pedido.InfPedidoCancelamento.IdentificacaoNfse.Numero = orig.CancelarNfseEnvio.Pedido.InfPedidoCancelamento.IdentificacaoNfse.Numero;
             obj.Pedido.InfPedidoCancelamento.IdentificacaoNfse.CodigoMunicipio = orig.CancelarNfseEnvio.Pedido.InfPedidoCancelamento.IdentificacaoNfse.CodigoMunicipio;
             obj.Pedido.InfPedidoCancelamento.CodigoCancelamento = orig.CancelarNfseEnvio.Pedido.InfPedidoCancelamento.CodigoCancelamento;
             // The cancellation code is always sent, because this flag is set to true whatever the
@@ -609,8 +608,7 @@ namespace plugins
             tsUf estado;
             // Parsing is case-sensitive and also accepts numeric text. A null, empty or unknown
             // abbreviation silently becomes AC, and only a log line records it.
-            bool sucesso = Enum.TryParse(sigla, out estado);
-            if (sucesso)
+            if (Enum.TryParse(sigla, out estado))
                 return estado;
             else
             {
@@ -729,7 +727,7 @@ namespace plugins
         private string FormataNumero(string psnumero)
         {
             if(psnumero.Length <= 9)
-                return psnumero.ToString();
+                return psnumero;
             
             // Numbers longer than nine characters lose their first four characters and any leading
             // zeros after them. For example, "202600000123" becomes "123". Numbers of nine
